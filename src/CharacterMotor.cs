@@ -1,0 +1,24 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// The explicit values fix each state's number independent of declaration order.
+/// </summary>
+[System.Serializable]
+public enum CharacterState
+{
+    Idle = 0,
+    Walking = 1,
+    Trotting = 2,
+    Running = 3,
+    Jumping = 4,
+}
+
+[System.Serializable]
+public enum MovementTransferOnJump
+{
+    None = 0,
+    InitTransfer = 1,
+    PermaTransfer = 2,
+    PermaLocked = 3,
+}
