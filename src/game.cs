@@ -191,10 +191,10 @@ public class game : MonoBehaviour
                 // Force follows the camera's forward vector, not the launch position's rotation.
                 projectile.rigidbody.AddForce(Camera.main.transform.forward * 1000);
                 ammo--;
-                numberbullet++;
+                numberbullet = GameObject.FindGameObjectsWithTag("bullet").Length;
                 if (numberbullet > 10)
                 {
-                    Destroy(projectile);
+                    Destroy(projectile.gameObject);
                     numberbullet--;
                 }
             }

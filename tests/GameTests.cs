@@ -96,6 +96,14 @@ public class GameTests
         var bullets = GameObject.FindGameObjectsWithTag("bullet").Length;
         g.shootr();
         Assert.Equal(bullets, GameObject.FindGameObjectsWithTag("bullet").Length);
+
+        g.ammo = 9;
+        for (var i = 0; i < 8; i++)
+            g.shootr();
+        Assert.Equal(10, GameObject.FindGameObjectsWithTag("bullet").Length);
+        Engine.Run(6);
+        g.shootr();
+        Assert.True(GameObject.FindWithTag("bullet").transform.rigidbody);
     }
 
     [Fact]
