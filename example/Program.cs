@@ -136,9 +136,7 @@ public static class Program
                     continue;
             }
             // One frame after the action, and one more when it loaded a scene, so that the new scene is running.
-            if (command == "fire")
-                Engine.Frame();
-            else if (command != "wait" && Engine.Frame())
+            if (command != "wait" && Engine.Frame())
                 Engine.Frame();
             Console.WriteLine(Scenes.Screen());
         }
