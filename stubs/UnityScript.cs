@@ -1,4 +1,4 @@
-// Stand-ins for UnityScript's Array and for Boo's runtime namespace, which the scripts were converted with.
+// Stand-in for UnityScript's Array, which the scripts were converted with.
 using System;
 
 namespace UnityScript.Lang
@@ -16,10 +16,4 @@ namespace UnityScript.Lang
             return builtin;
         }
     }
-}
-
-namespace Boo.Lang.Runtime
-{
-    // Stand-in for Boo's runtime namespace, which game.cs imports and does not use.
-    internal class RuntimeServices { }
 }
