@@ -216,8 +216,7 @@ public class game : MonoBehaviour
 
     public virtual void spawnammo()
     {
-        Transform[] spawnpoint = null;
-        spawnpoint = (Transform[])new UnityScript.Lang.Array(new System.Object[]{spawnam1, spawnam2, spawnam3, spawnam4, spawnam5}).ToBuiltin(typeof(Transform));
+        Transform[] spawnpoint = { spawnam1, spawnam2, spawnam3, spawnam4, spawnam5 };
         // The integer Range excludes its maximum, so indices run from 0 to 4.
         var ran = UnityEngine.Random.Range(0, spawnpoint.Length);
         var spawnpoint2 = spawnpoint[ran];
