@@ -67,7 +67,7 @@ public class game : MonoBehaviour
         spawnzombie();
         level++;
         levelq.text = "Wave " + level;
-        StartCoroutine_Auto(FlashLabel());
+        StartCoroutine(FlashLabel());
         enemies = new UnityScript.Lang.Array();
         ammo = 15;
         numa = UnityEngine.Random.Range(5, 50);
@@ -108,7 +108,7 @@ public class game : MonoBehaviour
             spawnzombie();
             level++;
             levelq.text = "Wave " + level;
-            StartCoroutine_Auto(FlashLabel());
+            StartCoroutine(FlashLabel());
         }
         // Keeps ammo-pickup healing from raising life above 100.
         if (life > 100)

@@ -112,8 +112,6 @@ public class MonoBehaviour : Component
 {
     public void StartCoroutine(IEnumerator routine) => Engine.Resume((this, routine, 0));
 
-    public void StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-
     public void Invoke(string methodName, float time) => StartCoroutine(Later(methodName, time));
 
     IEnumerator Later(string methodName, float time)
