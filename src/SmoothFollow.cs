@@ -30,7 +30,7 @@ public class SmoothFollow : MonoBehaviour
     public virtual void LateUpdate()
     {
         // Early out if we don't have a target
-        if (!(bool)target)
+        if (!target)
         {
             return;
         }

@@ -19,7 +19,7 @@ public class SmoothLookAt : MonoBehaviour
     // Update is called once per frame
     public virtual void LateUpdate()
     {
-        if (!(bool)target)
+        if (!target)
         {
             return;
         }

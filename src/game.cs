@@ -183,7 +183,6 @@ public class game : MonoBehaviour
                 hand.animation.Play("shoot");
                 flare.transform.active = true;
                 hand.animation.PlayQueued("idle");
-                float launchVelocity = 50;
                 hand.audio.Play();
                 Rigidbody projectile = Instantiate(projectilePrefab, launchPosition.transform.position, launchPosition.transform.rotation) as Rigidbody;
                 // Force follows the camera's forward vector, not the launch position's rotation.

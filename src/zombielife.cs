@@ -37,7 +37,7 @@ public class zombielife : MonoBehaviour
         }
         // Chases the object found by the "Player" tag, not the player field, at 4 units per second
         // scaled by frame time.
-        transform.position = Vector3.MoveTowards(transform.position, zombie.transform.position, (float)4 * Time.deltaTime);
+        transform.position = Vector3.MoveTowards(transform.position, zombie.transform.position, 4 * Time.deltaTime);
         transform.LookAt(zombie);
     }
 
