@@ -26,7 +26,7 @@ public class zombielife : MonoBehaviour
 
     public virtual void Update()
     {
-        Transform zombie = GameObject.FindGameObjectWithTag("Player").transform;
+        Transform target = GameObject.FindGameObjectWithTag("Player").transform;
         textMesh.text = health.ToString();
         // The dying flag makes death start once, though Update keeps running until the object is
         // destroyed.
@@ -37,8 +37,8 @@ public class zombielife : MonoBehaviour
         }
         // Chases the object found by the "Player" tag, not the player field, at 4 units per second
         // scaled by frame time.
-        transform.position = Vector3.MoveTowards(transform.position, zombie.transform.position, 4 * Time.deltaTime);
-        transform.LookAt(zombie);
+        transform.position = Vector3.MoveTowards(transform.position, target.transform.position, 4 * Time.deltaTime);
+        transform.LookAt(target);
     }
 
     /// <summary>
@@ -58,11 +58,11 @@ public class zombielife : MonoBehaviour
 
     public virtual IEnumerator die()
     {
-        GameObject obj = GameObject.FindGameObjectWithTag("MainCamera");
+        GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
         audio.PlayOneShot(impact);
         // The wait lets the sound start before the object is destroyed.
         yield return new WaitForSeconds(0.6f);
-        (obj.GetComponent(typeof(game)) as game).numz++;
+        (mainCamera.GetComponent(typeof(game)) as game).numz++;
         Destroy(gameObject);
         yield return null;
     }
